@@ -134,6 +134,7 @@ namespace ValteLio {
             bool bResult = false;
             if (hTPLib != IntPtr.Zero) {
                 if (pSetCurrentProfile(PrfileItemID)) {
+                    bResult = true;
                     // Reads the profile back and repeats the set once if the active ID differs
                     // from the requested one.
                     if (GetCurrrentProfileID() != PrfileItemID)

@@ -13,6 +13,10 @@ namespace ValteLio {
         public string strAudioType = "";
     }
 
+    //  Called by the Waves library when a preset changes, with the user data given at registration
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate void WAVES_CALLBACK_PRESET_CHANGED(IntPtr pUserData);
+
     public class MaxxAudioManager {
         // enum
         public enum BRIVERIA_SUBTYPE : int {

@@ -4,8 +4,8 @@ using System.Windows.Controls;
 
 using ValteLio.Models;
 using ValteLio.Utility;
-using ValteLio.Views;
 using System.Windows.Threading;
+using System;
 
 namespace ValteLio.Controls
 {
@@ -36,6 +36,26 @@ namespace ValteLio.Controls
             // Subscribing here means each call adds another handler, so calling
             // InitialTitleControl twice makes SetUIScale run twice per change.
             StaticTools.RootWindow.ResolutionChangeEvent += RootWindow_ResolutionChangeEvent;
+
+            // Shows the grid again a moment after the window is back from being minimized.
+            _DelaySetOpacity = new DispatcherTimer();
+            _DelaySetOpacity.Interval = new TimeSpan(0, 0, 0, 0, 200);
+            _DelaySetOpacity.Tick += _DelaySetOpacity_Tick;
+            StaticTools.RootWindow.StateChanged += RootWindow_StateChanged;
+        }
+
+        private void RootWindow_StateChanged(object sender, EventArgs e)
+        {
+            if (this.RootMainWindows.WindowState != WindowState.Minimized)
+            {
+                _DelaySetOpacity.Start();
+            }
+        }
+
+        private void _DelaySetOpacity_Tick(object sender, EventArgs e)
+        {
+            _DelaySetOpacity.Stop();
+            this.RootMainWindows.gridMainWindow.Opacity = 1;
         }
 
         private void RootWindow_ResolutionChangeEvent()
@@ -74,8 +94,8 @@ namespace ValteLio.Controls
         }
         private void Button_Click_Minimize(object sender, RoutedEventArgs e)
         {
-            // The grid is made fully transparent before minimizing; something else has to restore
-            // its opacity when the window is shown again.
+            // The grid is made fully transparent before minimizing; _DelaySetOpacity restores its
+            // opacity when the window is shown again.
             this.RootMainWindows.gridMainWindow.Opacity = 0;
             this.RootMainWindows.WindowState = WindowState.Minimized;
         }

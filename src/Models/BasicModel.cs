@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Interop;
 using System.Windows.Threading;
 
-using ValteLio.Cmd;
 using ValteLio.Controls;
 using ValteLio.Tiles;
 
@@ -248,32 +247,29 @@ namespace ValteLio.Models
             //No language is fit for current Locale, use English. 
             if (dict == null)
             {
-                // The English fallback is only loaded, never merged, so existing language
-                // dictionaries stay as they are.
+                // The English fallback is merged below, as a found dictionary is.
                 dict = Application.LoadComponent(new Uri("../language/en-US.xaml", UriKind.Relative)) as ResourceDictionary;
             }
-            else
-            {
-                // The index advances only when nothing is removed, since RemoveAt shifts later
-                // entries down.
-                for (int i = 0; i < app.Resources.MergedDictionaries.Count; )
-                {
-                    // Matches any merged dictionary whose source contains "Language" with that
-                    // capital letter; a dictionary without a source would throw here, as nothing
-                    // is caught around it.
-                    if (app.Resources.MergedDictionaries[i].Source.ToString().Contains("Language"))
-                    {
-                        app.Resources.MergedDictionaries.RemoveAt(i);
-                    } 
-                    else
-                    {
-                         i++;
-                    }
 
+            // The index advances only when nothing is removed, since RemoveAt shifts later
+            // entries down.
+            for (int i = 0; i < app.Resources.MergedDictionaries.Count; )
+            {
+                // Matches any merged dictionary whose source contains "Language" with that
+                // capital letter; a dictionary without a source would throw here, as nothing
+                // is caught around it.
+                if (app.Resources.MergedDictionaries[i].Source.ToString().Contains("Language"))
+                {
+                    app.Resources.MergedDictionaries.RemoveAt(i);
+                } 
+                else
+                {
+                     i++;
                 }
 
-                app.Resources.MergedDictionaries.Add(dict);
             }
+
+            app.Resources.MergedDictionaries.Add(dict);
 
             //Load Language which is sharing with tile
             try
