@@ -19,7 +19,7 @@ namespace ValteLio.Utility
         //  The key's value in this section, or strDefault when the file, section or key is absent
         public string getKeyValue(string strKey, string strDefault)
         {
-            string strFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ValteLio.ini");
+            string strFile = Path.Combine(Path.GetDirectoryName(typeof(INIClass).Assembly.Location), "ValteLio.ini");
             if (!File.Exists(strFile))
             {
                 return strDefault;
