@@ -406,9 +406,7 @@ namespace ValteLio
         {
             get
             {
-                // Unlike the others, this reads the resource as a boxed int, but the setter stores
-                // a double. After any set, this getter throws InvalidCastException.
-                return (int)this.Resources["SliderThumbWidth"];
+                return (double)this.Resources["SliderThumbWidth"];
             }
             set
             {
@@ -419,9 +417,7 @@ namespace ValteLio
         {
             get
             {
-                // This has the same int/double mismatch as SliderThumbWidth: reading it after a
-                // set throws.
-                return (int)this.Resources["SliderThumbHeight"];
+                return (double)this.Resources["SliderThumbHeight"];
             }
             set
             {

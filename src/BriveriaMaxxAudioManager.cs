@@ -12,7 +12,7 @@ namespace ValteLio
         /// </summary>
         public static MaxxAudioManager _maxxAudioMgr;
         /// <summary>
-        /// Gates the get, set and register calls; only a full first-time init sets it true.
+        /// Gates the get, set and register calls; only a successful init sets it true.
         /// </summary>
         private static bool _bIsAudioInitialized = false;
 
@@ -53,8 +53,8 @@ namespace ValteLio
                 }
                 catch (System.Exception)
                 {
-                    // The catch runs only after the constructor has assigned the object.
-                    _maxxAudioMgr.ReleaseMaxxAudioLibrary();
+                    // The object is null here if the constructor itself threw.
+                    _maxxAudioMgr?.ReleaseMaxxAudioLibrary();
                     _maxxAudioMgr = null;
                     return false;
                 }
@@ -64,9 +64,8 @@ namespace ValteLio
                 //Call for maxxaudio status
                 try
                 {
-                    // With an existing manager this path reloads and tears down but always returns
-                    // false and never sets the flag, so a second init leaves the class unusable
-                    // until init runs again from null.
+                    // With an existing manager this path reloads and opens the session again, and
+                    // keeps the manager on success.
                     if (!_maxxAudioMgr.LoadMaxxAudioLibrary())
                     {
                         return false;
@@ -77,9 +76,6 @@ namespace ValteLio
                         _maxxAudioMgr.ReleaseMaxxAudioLibrary();
                         return false;
                     }
-                    _maxxAudioMgr.ReleaseMaxxAudioLibrary();
-                    _maxxAudioMgr = null;
-                    return false;
                 }
                 catch (System.Exception)
                 {
@@ -173,9 +169,7 @@ namespace ValteLio
                     return false;
                 }
             }
-            // Returns true even when not initialized, so success here does not mean the callback
-            // was registered.
-            return true;            
+            return false;
         }
     }
 }

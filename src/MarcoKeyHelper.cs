@@ -48,8 +48,8 @@ namespace ValteLio {
 
             String strDllPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             
-            // The file name follows the operating system's bitness, not the process's.
-            if (Environment.Is64BitOperatingSystem)
+            // The file name follows the process's bitness, which the library must match.
+            if (Environment.Is64BitProcess)
                 strDllPath += @"\MacroKeyDll64.dll";
             else
                 strDllPath += @"\MacroKeyDll.dll";

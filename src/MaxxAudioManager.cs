@@ -85,7 +85,7 @@ namespace ValteLio {
             }
 
             String strDllPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-            if (Environment.Is64BitOperatingSystem)
+            if (Environment.Is64BitProcess)
                 strDllPath += @"\MaxxAudioAPOShell64.dll";
             else
                 strDllPath += @"\MaxxAudioAPOShell.dll";
@@ -166,7 +166,9 @@ namespace ValteLio {
                 pWavesFX_Preset_GetParameter = null;
                 pWavesFX_Preset_SetType = null;
                 pWavesFX_Preset_SetActive = null;
+                pWavesFX_Uninitialize = null;
                 pWavesFX_Preset_RegisterChangeNotification = null;
+                _wfx = IntPtr.Zero;
             }
             return true;
         }
@@ -178,21 +180,23 @@ namespace ValteLio {
         /// </summary>
         public bool InitWavesFX(string strEndpointID) {
             string strInit = "APORenderGFX";
+            IntPtr varInit = IntPtr.Zero;
             try {
                 if (strEndpointID.Length > 0) {
                     strInit = strInit + ";" + strEndpointID;
                 }
 
-                // Marshalled as an ANSI string in CoTaskMem and released right after the call
-                // returns.
-                IntPtr varInit = Marshal.StringToCoTaskMemAnsi(strInit);
+                // Marshalled as an ANSI string in CoTaskMem and released on every path.
+                varInit = Marshal.StringToCoTaskMemAnsi(strInit);
                 _wfx = pWavesFX_Initialize(varInit);
-                Marshal.FreeCoTaskMem(varInit);
                 return (IntPtr.Zero != _wfx);
             }
             catch (Exception) {
                 _wfx = IntPtr.Zero;
                 return false;
+            }
+            finally {
+                Marshal.FreeCoTaskMem(varInit);
             }
         }
 

@@ -44,8 +44,16 @@ namespace ValteLio.Tests
             Assert.Equal(1, nSoundMode);
             GC.KeepAlive(callback);
 
+            // A second init keeps the working manager.
+            Assert.True(BriveriaMaxxAudioManager.InitMaxxAudioManager());
+            Assert.True(BriveriaMaxxAudioManager.GetMaxxAudioValue(ref bIsOn, ref nSoundMode));
+            // Releasing the library ends the session with it.
+            BriveriaMaxxAudioManager._maxxAudioMgr.ReleaseMaxxAudioLibrary();
+            Assert.False(BriveriaMaxxAudioManager._maxxAudioMgr.UninitWavesFX());
+
             Assert.True(BriveriaMaxxAudioManager.DeInitMaxxAudioManager());
             Assert.False(BriveriaMaxxAudioManager.GetMaxxAudioValue(ref bIsOn, ref nSoundMode));
+            Assert.False(BriveriaMaxxAudioManager.RegisterChangeEvent(callback));
         }
 
         [Fact]

@@ -73,6 +73,11 @@ namespace ValteLio.Controls
             _DelayShowMainWindow.Stop();
             this.Close();
         }
+        private void BRIVERIACloudContent_Closed(object sender, EventArgs e)
+        {
+            StaticTools.RootWindow.Closed -= new EventHandler(RootWindow_Closed);
+            StaticTools.RootWindow.ResolutionChangeEvent -= new MainWindow.ResolutionChangeHandler(RootWindow_ResolutionChangeEvent);
+        }
         #endregion
         /// <summary>
         /// The cloudOperation must be non-null; it is used at once for scaling and later for the
@@ -85,9 +90,9 @@ namespace ValteLio.Controls
             cloudOperation.SetUIScale(this);
 
             #region rm
-            // The root window handlers added here are never removed in the shown code, so each
-            // popup stays subscribed to the root window's events.
+            // The root window handlers added here are removed when the popup closes.
             this.SourceInitialized += new EventHandler(BRIVERIACloudContent_SourceInitialized);
+            this.Closed += new EventHandler(BRIVERIACloudContent_Closed);
             StaticTools.RootWindow.Closed += new EventHandler(RootWindow_Closed);
             StaticTools.RootWindow.ResolutionChangeEvent += new MainWindow.ResolutionChangeHandler(RootWindow_ResolutionChangeEvent);
             _DelayShowMainWindow = new DispatcherTimer();

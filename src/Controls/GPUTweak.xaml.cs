@@ -21,6 +21,7 @@ namespace ValteLio.Controls
         DispatcherTimer _GPUTweakDelayTimer;
 
         FileSystemWatcher watcher;
+        readonly object _watcherLock = new object();
         string strTargetFile = @"C:\Users\Public\GPUControlSetting.xml";
 
         private BackgroundWorker _background = null;
@@ -269,24 +270,31 @@ namespace ValteLio.Controls
             if (!File.Exists(strTargetFile))
                 return;
 
-            if (watcher == null)
+            // The background read and the UI thread both reach the watcher, so they take turns.
+            lock (_watcherLock)
             {
-                watcher = new FileSystemWatcher();
-                watcher.Path = @"C:\Users\Public";
-                watcher.NotifyFilter = NotifyFilters.LastWrite;
-                watcher.Filter = "GPUControlSetting.xml";
-                watcher.Changed += new FileSystemEventHandler(OnChanged);
-            }
+                if (watcher == null)
+                {
+                    watcher = new FileSystemWatcher();
+                    watcher.Path = @"C:\Users\Public";
+                    watcher.NotifyFilter = NotifyFilters.LastWrite;
+                    watcher.Filter = "GPUControlSetting.xml";
+                    watcher.Changed += new FileSystemEventHandler(OnChanged);
+                }
 
-            watcher.EnableRaisingEvents = true;
+                watcher.EnableRaisingEvents = true;
+            }
         }
 
         public void UnRegisterFileSystemWatcher()
         {
-            if (watcher != null)
+            lock (_watcherLock)
             {
-                watcher.Dispose();
-                watcher = null;
+                if (watcher != null)
+                {
+                    watcher.Dispose();
+                    watcher = null;
+                }
             }
         }
 

@@ -72,7 +72,7 @@ namespace ValteLio.Controls
       // smaller size only when the text is longer than 20 characters.
       if (App.strCurLanguage == "ar-SA" ||
         App.strCurLanguage == "ko-KR" ||
-        App.strCurLanguage == "ja-jP" ||
+        App.strCurLanguage == "ja-JP" ||
         App.strCurLanguage == "zh-CN" ||
         App.strCurLanguage == "zh-TW" ||
         WeatherStrTBX.Text.Length <= 20)
@@ -101,7 +101,7 @@ namespace ValteLio.Controls
     private void DigitalConvetImage(int convertDigital, out string digitalImage1, out string digitalImage2)
     {
       // Splits a two-digit value into its tens and units images, e.g. 37 gives "no3" and "no7",
-      // and 5 gives "no0" and "no5". Hours (0-23) and minutes (0-59) always fit in two digits.
+      // and 5 gives "no0" and "no5". Hours (1-12) and minutes (0-59) always fit in two digits.
       int Digital = convertDigital / 10;
       digitalImage1 = SelectDigitalImage(Digital);
       Digital = convertDigital % 10;
@@ -151,7 +151,8 @@ namespace ValteLio.Controls
             TextBlock_AMPM.Text = "AM";
         }
 
-        DigitalConvetImage(now.Hour, out hour1ImgStr, out hour2ImgStr);
+        // The clock shows 12-hour digits beside the AM/PM label: 0 and 12 show as 12.
+        DigitalConvetImage((now.Hour + 11) % 12 + 1, out hour1ImgStr, out hour2ImgStr);
         hour1.Source = new BitmapImage(new Uri(hour1ImgStr));
         hour2.Source = new BitmapImage(new Uri(hour2ImgStr));
         colon.Source = new BitmapImage(new Uri("pack://application:,,,/" + StaticTools.UsedUIResource + ";Component/Images/weatherdate/briveria_game_colon.png"));

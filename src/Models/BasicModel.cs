@@ -240,7 +240,8 @@ namespace ValteLio.Models
             // Load language file for first time.
             try
             {
-                dict = Application.LoadComponent(new Uri("../language/" + App.strCurLanguage + ".xaml", UriKind.Relative)) as ResourceDictionary;
+                // Loaded through Source, so a later call can find and remove it by that path.
+                dict = new ResourceDictionary { Source = new Uri("../language/" + App.strCurLanguage + ".xaml", UriKind.Relative) };
             }
             catch(Exception){ }
 
@@ -248,17 +249,17 @@ namespace ValteLio.Models
             if (dict == null)
             {
                 // The English fallback is merged below, as a found dictionary is.
-                dict = Application.LoadComponent(new Uri("../language/en-US.xaml", UriKind.Relative)) as ResourceDictionary;
+                dict = new ResourceDictionary { Source = new Uri("../language/en-US.xaml", UriKind.Relative) };
             }
 
             // The index advances only when nothing is removed, since RemoveAt shifts later
             // entries down.
             for (int i = 0; i < app.Resources.MergedDictionaries.Count; )
             {
-                // Matches any merged dictionary whose source contains "Language" with that
-                // capital letter; a dictionary without a source would throw here, as nothing
-                // is caught around it.
-                if (app.Resources.MergedDictionaries[i].Source.ToString().Contains("Language"))
+                // Matches any merged dictionary whose source path contains "language"; one
+                // without a source is kept.
+                Uri source = app.Resources.MergedDictionaries[i].Source;
+                if (source != null && source.ToString().Contains("language"))
                 {
                     app.Resources.MergedDictionaries.RemoveAt(i);
                 } 
