@@ -106,7 +106,7 @@ namespace ValteLio {
                 if ( pGetCurrentProfile(memptr) ) {
                     ProfileItem = (ProfileInfo)Marshal.PtrToStructure(memptr, typeof(ProfileInfo));
                     if (ProfileItem.ID != UInt32.MaxValue) {
-                        strResult = (ProfileItem.ProfileName).ToString();
+                        strResult = ProfileItem.ProfileName;
                     }
                 }
                 Marshal.FreeHGlobal(memptr);

@@ -184,9 +184,7 @@ namespace ATKMethods
         /// </summary>
         private static int MAKEWPARAM(int l, int h)
         {
-            int MAKEWPARAMtemp = l & 0xffff;
-            MAKEWPARAMtemp |= h << 16;
-            return MAKEWPARAMtemp;
+            return (l & 0xffff) | (h << 16);
         }
     }
 }

@@ -172,8 +172,7 @@ namespace ValteLio.Controls
             {
                 return;
             }
-            CloudBackgroundResult result = new CloudBackgroundResult();
-            result = e.Result as CloudBackgroundResult;
+            CloudBackgroundResult result = e.Result as CloudBackgroundResult;
             if (result.bIsWebStorageInstalled)
             {
                 WebStorageButton.IsEnabled = true;

@@ -23,9 +23,8 @@ namespace ValteLio.Controls
         /// factors. The label fonts shrink for languages with longer text. The window is then
         /// centred on the primary screen.
         /// </summary>
-        public void SetUIScale(BRIVERIACloudContent obj) 
+        public void SetUIScale(BRIVERIACloudContent o) 
         {
-            BRIVERIACloudContent o = obj as BRIVERIACloudContent;
             // A square screen counts as portrait.
             if (SystemParameters.PrimaryScreenWidth > SystemParameters.PrimaryScreenHeight)
             {
@@ -133,9 +132,8 @@ namespace ValteLio.Controls
         /// </summary>
         private int _nLUDelayTime = 500;
 
-        public void SetUIScale(BRIVERIACloudContent obj) 
+        public void SetUIScale(BRIVERIACloudContent o) 
         {
-            BRIVERIACloudContent o = obj as BRIVERIACloudContent;
             if (SystemParameters.PrimaryScreenWidth > SystemParameters.PrimaryScreenHeight)
             {
                 o.Width = 1282 * StaticTools.PercentWidth;

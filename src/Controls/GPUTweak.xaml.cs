@@ -100,12 +100,12 @@ namespace ValteLio.Controls
 
         private void SetUIScale()
         {
-            TilePanel.Width = (double)g_TileWidth * StaticTools.PercentWidth;
-            TilePanel.Height = (double)g_TileHeight * StaticTools.PercentHeight;
+            TilePanel.Width = g_TileWidth * StaticTools.PercentWidth;
+            TilePanel.Height = g_TileHeight * StaticTools.PercentHeight;
 
-            ItemTitle.FontSize = (double)26 * StaticTools.PercentFont;
-            ItemIcon.Width = (double)158 * StaticTools.PercentWidth;
-            ItemIcon.Height = (double)123 * StaticTools.PercentHeight;
+            ItemTitle.FontSize = 26 * StaticTools.PercentFont;
+            ItemIcon.Width = 158 * StaticTools.PercentWidth;
+            ItemIcon.Height = 123 * StaticTools.PercentHeight;
         }
 
         void RootWindow_ACDCPowerChangeEvent()
@@ -144,9 +144,8 @@ namespace ValteLio.Controls
             }
             else
             {
-                GPUTweakBackgroundResult threadResult = new GPUTweakBackgroundResult();
                 // A failed "as" cast gives null here and the next line throws.
-                threadResult = e.Result as GPUTweakBackgroundResult;
+                GPUTweakBackgroundResult threadResult = e.Result as GPUTweakBackgroundResult;
 
                 if (threadResult.bIsGPUTweakInstalled) 
                 {
@@ -317,14 +316,13 @@ namespace ValteLio.Controls
             if (hWnd == IntPtr.Zero)
                 return bSent;
 
-            string strData = msg;
             IntPtr result;
             Win32Api.CopyDataStruct cds;
             cds.dwData = IntPtr.Zero;
-            cds.lpData = strData;
+            cds.lpData = msg;
             // The byte count is the UTF-16 length plus one, so it covers only one byte of the
             // two-byte terminator; the receiver must not depend on a full null terminator.
-            cds.cbData = Encoding.Unicode.GetBytes(strData).Length + 1;
+            cds.cbData = Encoding.Unicode.GetBytes(msg).Length + 1;
 
             try
             {
