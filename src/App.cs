@@ -200,8 +200,8 @@ namespace ValteLio
         //  Check UAC elevated right first.
         public static bool IsUserAdmin()
         {
-            int SECURITY_BUILTIN_DOMAIN_RID = 544;//系统内键的管理帐号组SID。
-            int DOMAIN_ALIAS_RID_ADMINS = 32;
+            int DOMAIN_ALIAS_RID_ADMINS = 544;//系统内键的管理帐号组SID。
+            int SECURITY_BUILTIN_DOMAIN_RID = 32;
 
             SidIdentifierAuthority ntAuthority = new SidIdentifierAuthority()
             {
@@ -214,7 +214,7 @@ namespace ValteLio
             // Builds the two-part SID for the local Administrators group, with the built-in domain
             // and the admins alias as its sub-authorities.
             if (AllocateAndInitializeSid(ref ntAuthority, 2,
-                DOMAIN_ALIAS_RID_ADMINS, SECURITY_BUILTIN_DOMAIN_RID, 0, 0, 0, 0, 0, 0, out pSid))
+                SECURITY_BUILTIN_DOMAIN_RID, DOMAIN_ALIAS_RID_ADMINS, 0, 0, 0, 0, 0, 0, out pSid))
             {
                 // A zero token handle tells CheckTokenMembership to test the calling thread's
                 // token, so the answer depends on whether this process runs elevated.

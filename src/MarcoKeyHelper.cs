@@ -26,7 +26,7 @@ namespace ValteLio {
 
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        private delegate Boolean SetCurrentProfile(UInt32 PrifileID);
+        private delegate Boolean SetCurrentProfile(UInt32 ProfileID);
 
 
         // External APIs
@@ -43,7 +43,7 @@ namespace ValteLio {
         /// </summary>
         public bool LoadMacroKeyDllLibrary() {
             bool bResult = false;
-            if (hTPLib != IntPtr.Zero)
+            if (hMacroKeyLib != IntPtr.Zero)
                 return true;
 
             String strDllPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
@@ -54,40 +54,40 @@ namespace ValteLio {
             else
                 strDllPath += @"\MacroKeyDll.dll";
 
-            hTPLib = DLLWrapper.LoadLibrary(strDllPath);
-            if (hTPLib != IntPtr.Zero) {
-                pGetProfileCount = (GetProfileCount)DLLWrapper.GetFunctionAddress(hTPLib, "GetProfileCount", typeof(GetProfileCount));
+            hMacroKeyLib = DLLWrapper.LoadLibrary(strDllPath);
+            if (hMacroKeyLib != IntPtr.Zero) {
+                pGetProfileCount = (GetProfileCount)DLLWrapper.GetFunctionAddress(hMacroKeyLib, "GetProfileCount", typeof(GetProfileCount));
                 bResult = (pGetProfileCount != null);
                 if (bResult) {
-                    pGetProfileInfo = (GetProfileInfo)DLLWrapper.GetFunctionAddress(hTPLib, "GetProfileInfo", typeof(GetProfileInfo));
+                    pGetProfileInfo = (GetProfileInfo)DLLWrapper.GetFunctionAddress(hMacroKeyLib, "GetProfileInfo", typeof(GetProfileInfo));
                     bResult = (pGetProfileInfo != null);
                 }
                 if (bResult) {
-                    pGetCurrentProfile = (GetCurrentProfile)DLLWrapper.GetFunctionAddress(hTPLib, "GetCurrentProfile", typeof(GetCurrentProfile));
+                    pGetCurrentProfile = (GetCurrentProfile)DLLWrapper.GetFunctionAddress(hMacroKeyLib, "GetCurrentProfile", typeof(GetCurrentProfile));
                     bResult = (pGetCurrentProfile != null);
                 }
                 if (bResult) {
-                    pSetCurrentProfile = (SetCurrentProfile)DLLWrapper.GetFunctionAddress(hTPLib, "SetCurrentProfile", typeof(SetCurrentProfile));
+                    pSetCurrentProfile = (SetCurrentProfile)DLLWrapper.GetFunctionAddress(hMacroKeyLib, "SetCurrentProfile", typeof(SetCurrentProfile));
                     bResult = (pSetCurrentProfile != null);
                 }
 
                 if (!bResult) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMacroKeyLib);
+                    hMacroKeyLib = IntPtr.Zero;
                 }
             }
             return bResult;
         }
 
         public void ReleaseMacroKeyDllLibrary() {
-            if (hTPLib != IntPtr.Zero) {
-                DLLWrapper.FreeLibrary(hTPLib);
-                hTPLib = IntPtr.Zero;
+            if (hMacroKeyLib != IntPtr.Zero) {
+                DLLWrapper.FreeLibrary(hMacroKeyLib);
+                hMacroKeyLib = IntPtr.Zero;
             }
         }
 
         public Int32 GetProfileItemCount() {
-            if (hTPLib == IntPtr.Zero)
+            if (hMacroKeyLib == IntPtr.Zero)
                 return 0;
             // Only reached after a successful load, so the delegate is set.
             return pGetProfileCount(); 
@@ -96,9 +96,9 @@ namespace ValteLio {
         /// Returns "None" when the library is not loaded, the native call fails, or the reported ID
         /// is UInt32.MaxValue.
         /// </summary>
-        public string GetCurrrentProfileName() {
+        public string GetCurrentProfileName() {
             string strResult = "None";
-            if (hTPLib != IntPtr.Zero) {
+            if (hMacroKeyLib != IntPtr.Zero) {
                 ProfileInfo ProfileItem = new ProfileInfo();
                 // Buffer sized to the marshalled struct: 4-byte ID plus 20 UTF-16 characters, 4 +
                 // 40 = 44 bytes. It is freed on every path.
@@ -116,9 +116,9 @@ namespace ValteLio {
         /// <summary>
         /// UInt32.MaxValue means no ID was read (not loaded or call failed).
         /// </summary>
-        public UInt32 GetCurrrentProfileID() {
+        public UInt32 GetCurrentProfileID() {
             UInt32 ProfileID = UInt32.MaxValue;
-            if (hTPLib != IntPtr.Zero) {
+            if (hMacroKeyLib != IntPtr.Zero) {
                 ProfileInfo ProfileItem = new ProfileInfo();
                 IntPtr memptr = Marshal.AllocHGlobal(Marshal.SizeOf(ProfileItem));
                 if (pGetCurrentProfile(memptr)) {
@@ -130,15 +130,15 @@ namespace ValteLio {
             return ProfileID;
         }
 
-        public bool SetCurrentUsedProfile(UInt32 PrfileItemID) {
+        public bool SetCurrentUsedProfile(UInt32 ProfileItemID) {
             bool bResult = false;
-            if (hTPLib != IntPtr.Zero) {
-                if (pSetCurrentProfile(PrfileItemID)) {
+            if (hMacroKeyLib != IntPtr.Zero) {
+                if (pSetCurrentProfile(ProfileItemID)) {
                     bResult = true;
                     // Reads the profile back and repeats the set once if the active ID differs
                     // from the requested one.
-                    if (GetCurrrentProfileID() != PrfileItemID)
-                        pSetCurrentProfile(PrfileItemID);
+                    if (GetCurrentProfileID() != ProfileItemID)
+                        pSetCurrentProfile(ProfileItemID);
                     // 0xFFFF is HWND_BROADCAST, so the change message is posted to all top-level
                     // windows without waiting.
                     Win32Api.PostMessage((System.IntPtr)0xFFFF, StaticTools.RootWindow.MSG__MARCOKEY_PROFILE_CHANGE_EVENT, 170, 4);
@@ -183,6 +183,6 @@ namespace ValteLio {
 
 
 
-        IntPtr hTPLib = IntPtr.Zero;
+        IntPtr hMacroKeyLib = IntPtr.Zero;
     }
 }

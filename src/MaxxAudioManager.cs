@@ -77,10 +77,10 @@ namespace ValteLio {
 
         /// <summary>
         /// Returns true at once if already loaded. Every export is required: the first missing one
-        /// frees the library, resets hTPLib to zero and returns false, so loading can be retried.
+        /// frees the library, resets hMaxxAudioLib to zero and returns false, so loading can be retried.
         /// </summary>
         public bool LoadMaxxAudioLibrary() {
-            if (hTPLib != IntPtr.Zero) {
+            if (hMaxxAudioLib != IntPtr.Zero) {
                 return true;
             }
 
@@ -90,63 +90,63 @@ namespace ValteLio {
             else
                 strDllPath += @"\MaxxAudioAPOShell.dll";
 
-            hTPLib = DLLWrapper.LoadLibrary(strDllPath);
-            if (hTPLib != IntPtr.Zero)
+            hMaxxAudioLib = DLLWrapper.LoadLibrary(strDllPath);
+            if (hMaxxAudioLib != IntPtr.Zero)
             {
-                pWavesFX_Initialize = (WavesFX_Initialize)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Initialize", typeof(WavesFX_Initialize));
+                pWavesFX_Initialize = (WavesFX_Initialize)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Initialize", typeof(WavesFX_Initialize));
                 if (pWavesFX_Initialize == null)
                 {
                     Console.WriteLine("pWavesFX_Initialize fail.");
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_GetType = (WavesFX_Preset_GetType)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetType", typeof(WavesFX_Preset_GetType));
+                pWavesFX_Preset_GetType = (WavesFX_Preset_GetType)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_GetType", typeof(WavesFX_Preset_GetType));
                 if (pWavesFX_Preset_GetType == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_GetActive = (WavesFX_Preset_GetActive)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetActive", typeof(WavesFX_Preset_GetActive));
+                pWavesFX_Preset_GetActive = (WavesFX_Preset_GetActive)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_GetActive", typeof(WavesFX_Preset_GetActive));
                 if (pWavesFX_Preset_GetActive == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_GetCount = (WavesFX_Preset_GetCount)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetCount", typeof(WavesFX_Preset_GetCount));
+                pWavesFX_Preset_GetCount = (WavesFX_Preset_GetCount)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_GetCount", typeof(WavesFX_Preset_GetCount));
                 if (pWavesFX_Preset_GetCount == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_GetParameter = (WavesFX_Preset_GetParameter)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetParameter", typeof(WavesFX_Preset_GetParameter));
+                pWavesFX_Preset_GetParameter = (WavesFX_Preset_GetParameter)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_GetParameter", typeof(WavesFX_Preset_GetParameter));
                 if (pWavesFX_Preset_GetParameter == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_SetType = (WavesFX_Preset_SetType)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_SetType", typeof(WavesFX_Preset_SetType));
+                pWavesFX_Preset_SetType = (WavesFX_Preset_SetType)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_SetType", typeof(WavesFX_Preset_SetType));
                 if (pWavesFX_Preset_SetType == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_SetActive = (WavesFX_Preset_SetActive)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_SetActive", typeof(WavesFX_Preset_SetActive));
+                pWavesFX_Preset_SetActive = (WavesFX_Preset_SetActive)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_SetActive", typeof(WavesFX_Preset_SetActive));
                 if (pWavesFX_Preset_SetActive == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Uninitialize = (WavesFX_Uninitialize)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Uninitialize", typeof(WavesFX_Uninitialize));
+                pWavesFX_Uninitialize = (WavesFX_Uninitialize)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Uninitialize", typeof(WavesFX_Uninitialize));
                 if (pWavesFX_Uninitialize == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
-                pWavesFX_Preset_RegisterChangeNotification = (WavesFX_Preset_RegisterChangeNotification)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_RegisterChangeNotification", typeof(WavesFX_Preset_RegisterChangeNotification));
+                pWavesFX_Preset_RegisterChangeNotification = (WavesFX_Preset_RegisterChangeNotification)DLLWrapper.GetFunctionAddress(hMaxxAudioLib, "WavesFX_Preset_RegisterChangeNotification", typeof(WavesFX_Preset_RegisterChangeNotification));
                 if (pWavesFX_Preset_RegisterChangeNotification == null) {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                    hMaxxAudioLib = IntPtr.Zero;
                     return false;
                 }
             }
@@ -156,9 +156,9 @@ namespace ValteLio {
         }
 
         public bool ReleaseMaxxAudioLibrary() {
-            if (hTPLib != IntPtr.Zero) {
-                DLLWrapper.FreeLibrary(hTPLib);
-                hTPLib = IntPtr.Zero;
+            if (hMaxxAudioLib != IntPtr.Zero) {
+                DLLWrapper.FreeLibrary(hMaxxAudioLib);
+                hMaxxAudioLib = IntPtr.Zero;
                 pWavesFX_Initialize = null;
                 pWavesFX_Preset_GetType = null;
                 pWavesFX_Preset_GetActive = null;
@@ -315,7 +315,7 @@ namespace ValteLio {
             return pWavesFX_Preset_RegisterChangeNotification(_wfx, cbInstance, IntPtr.Zero);
         }
 
-        private IntPtr hTPLib = IntPtr.Zero;
+        private IntPtr hMaxxAudioLib = IntPtr.Zero;
         private IntPtr _wfx = IntPtr.Zero;
     }
 }

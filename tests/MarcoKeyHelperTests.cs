@@ -31,8 +31,8 @@ namespace ValteLio.Tests
             Assert.Equal(3, helper.GetProfileItemsList(out profiles));
             Assert.Equal(new uint[] { 3, 7, 9 }, Array.ConvertAll(profiles, p => p.ID));
             Assert.Equal(new[] { "Office", "Racing", "Strategy" }, Array.ConvertAll(profiles, p => p.ProfileName));
-            Assert.Equal("Racing", helper.GetCurrrentProfileName());
-            Assert.Equal(7u, helper.GetCurrrentProfileID());
+            Assert.Equal("Racing", helper.GetCurrentProfileName());
+            Assert.Equal(7u, helper.GetCurrentProfileID());
             helper.ReleaseMacroKeyDllLibrary();
         }
 
@@ -42,8 +42,8 @@ namespace ValteLio.Tests
             File.WriteAllText(_profileFile, "current 7\n7 Racing\n");
             MarcoKeyHelper helper = new MarcoKeyHelper();
 
-            Assert.Equal("None", helper.GetCurrrentProfileName());
-            Assert.Equal(UInt32.MaxValue, helper.GetCurrrentProfileID());
+            Assert.Equal("None", helper.GetCurrentProfileName());
+            Assert.Equal(UInt32.MaxValue, helper.GetCurrentProfileID());
             Assert.Equal(0, helper.GetProfileItemCount());
         }
     }

@@ -243,10 +243,10 @@ namespace ValteLio.Controls
 
         void _GPUTweakStatusControlTimer_Tick(object sender, EventArgs e)
         {
-            DispatcherTimer dtClicked = sender as DispatcherTimer;
+            DispatcherTimer timer = sender as DispatcherTimer;
             // The timer is one-shot: it stops itself and starts the 5-second delay timer as a
             // second read, in case the first read comes too early.
-            dtClicked.Stop();
+            timer.Stop();
             _GPUTweakDelayTimer.Stop();
             _GPUTweakDelayTimer.Start();
 
@@ -255,8 +255,8 @@ namespace ValteLio.Controls
 
         void _GPUTweakDelayTimer_Tick(object sender, EventArgs e)
         {
-            DispatcherTimer dtClicked = sender as DispatcherTimer;
-            dtClicked.Stop();
+            DispatcherTimer timer = sender as DispatcherTimer;
+            timer.Stop();
 
             ReadGPUTweakStatusInBackground();
         }

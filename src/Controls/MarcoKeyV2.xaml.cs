@@ -35,7 +35,7 @@ namespace ValteLio.Controls
             // fails, the status text keeps its previous value.
             if (MacroKeyManIns.LoadMacroKeyDllLibrary())
             {
-                this.statusTBX.Text = MacroKeyManIns.GetCurrrentProfileName();
+                this.statusTBX.Text = MacroKeyManIns.GetCurrentProfileName();
                 MacroKeyManIns.ReleaseMacroKeyDllLibrary();
             }
                         
@@ -80,7 +80,7 @@ namespace ValteLio.Controls
                 MarcoKeyHelper MacroKeyManIns = new MarcoKeyHelper();
                 if (MacroKeyManIns.LoadMacroKeyDllLibrary())
                 {
-                    this.statusTBX.Text = MacroKeyManIns.GetCurrrentProfileName();
+                    this.statusTBX.Text = MacroKeyManIns.GetCurrentProfileName();
                     this.statusTBX_AdjustText();
                     MacroKeyManIns.ReleaseMacroKeyDllLibrary();
                 }

@@ -89,11 +89,11 @@ namespace ValteLio.Controls
     {
       while(true)
       {
-        Action WorkStaticTools = new Action(UpdateDateTime);
+        Action UpdateDateTimeAction = new Action(UpdateDateTime);
         // Dispatcher.Invoke blocks this worker until UpdateDateTime has run on the UI thread,
         // which is the only thread allowed to touch these elements. The worker then sleeps, so
         // refreshes come at least two seconds apart.
-        this.Dispatcher.Invoke(WorkStaticTools, null);
+        this.Dispatcher.Invoke(UpdateDateTimeAction, null);
         System.Threading.Thread.Sleep(2 * 1000);
       }
     }
@@ -239,10 +239,10 @@ namespace ValteLio.Controls
     {
       // The weather callback can arrive on a non-UI thread, so the update is queued on the
       // dispatcher at Send priority, the highest, and the callback does not wait for it.
-      this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action<Conditions>(ShoeResult), condition);
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action<Conditions>(ShowResult), condition);
     }
 
-    private void ShoeResult(Conditions content)
+    private void ShowResult(Conditions content)
     {
       try
       {
