@@ -25,7 +25,7 @@ namespace ValteLio.Controls
         }
         /// <summary>
         /// Stores the tile size, scales the tile, then subscribes to root window events. These
-        /// handlers are never removed in the shown code.
+        /// handlers are never removed.
         /// </summary>
         public void InitializeControl(ICloudOperation obj ,int TileWidth,int TileHeight)
         {
